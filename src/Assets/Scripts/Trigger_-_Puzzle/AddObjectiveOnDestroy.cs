@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class AddObjectiveOnDestroy : MonoBehaviour
+{
+	public string objective;	// The string to add as objective on destroy
+
+	void OnDestroy()
+	{
+		if (!string.IsNullOrEmpty(objective))
+		{
+			Objective objectiveUI = FindObjectOfType<Objective>();
+			objectiveUI.AddObjective(objective);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyOnDestroy : MonoBehaviour
+{
+	public GameObject destroyTarget;
+
+	void OnDestroy()
+	{
+		Destroy(destroyTarget);
+	}
+}

@@ -1,0 +1,7 @@
+public enum KeyType
+{
+    Normal,
+    Blue,
+    Red,
+    Green
+}
