@@ -471,7 +471,7 @@ public class Motor : MonoBehaviour {
                     if (hitGround) {
                         float angle = Vector3.Angle(hit.normal, Vector3.up);
 
-                        if (angle < slopeLimit) {
+                        if (!hit.collider.isTrigger && angle < slopeLimit) {
                             isGrounded = true;
                         }
                     }
