@@ -183,20 +183,19 @@ namespace UnityEngine
 		{
 			get
 			{
-				float r12 = 2 * (y * z - w * x);
-				double ex = Math.Asin(Mathf.Clamp(-r12, -1, 1));
-				double ey;
-				double ez = 0;
-				if (Math.Abs(r12) > 0.99999f)
+				double r02 = 2.0 * (x * z + w * y);
+				double r12 = 2.0 * (y * z - w * x);
+				double r22 = 1 - 2.0 * (x * x + y * y);
+				double cosX = Math.Sqrt(r02 * r02 + r22 * r22);
+				double ey = Math.Atan2(r02, r22);
+				double ez = Math.Atan2(2.0 * (x * y + w * z), 1 - 2.0 * (x * x + z * z));
+				if (cosX < 1e-5)
 				{
-					ey = Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
+					// Looking straight up or down: the roll is taken into the yaw
+					ey = Math.Atan2(-2.0 * (x * z - w * y), 1 - 2.0 * (y * y + z * z));
+					ez = 0;
 				}
-				else
-				{
-					ey = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
-					ez = Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
-				}
-				return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+				return new Vector3(Degrees(Math.Atan2(-r12, cosX)), Degrees(ey), Degrees(ez));
 			}
 		}
 
