@@ -3,20 +3,6 @@ using Xunit;
 
 public class HealthTests : SceneTest
 {
-	static T Trigger<T>(string name, Vector3 position) where T : Component
-	{
-		T trigger = Level.Box<T>(name, position, new Vector3(1, 1, 1));
-		trigger.GetComponent<BoxCollider>().isTrigger = true;
-		return trigger;
-	}
-
-	static GameObject Hero()
-	{
-		GameObject hero = Level.Box<Health>("Hero", Vector3.zero, new Vector3(1, 1, 1)).gameObject;
-		hero.tag = "Player";
-		return hero;
-	}
-
 	static PlayerAttacker Armed(Player player, int ammo)
 	{
 		PlayerAttacker attacker = player.gameObject.AddComponent<PlayerAttacker>();

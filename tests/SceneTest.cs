@@ -42,6 +42,22 @@ public abstract class SceneTest
 		return player;
 	}
 
+	// A trigger box of a metre
+	protected static T Trigger<T>(string name, Vector3 position) where T : Component
+	{
+		T trigger = Level.Box<T>(name, position, new Vector3(1, 1, 1));
+		trigger.GetComponent<BoxCollider>().isTrigger = true;
+		return trigger;
+	}
+
+	// Something tagged Player, with health
+	protected static GameObject Hero()
+	{
+		GameObject hero = Level.Box<Health>("Hero", Vector3.zero, new Vector3(1, 1, 1)).gameObject;
+		hero.tag = "Player";
+		return hero;
+	}
+
 	// What the speakers played meanwhile
 	protected static string Heard(Action action)
 	{
