@@ -160,7 +160,7 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		internal static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			double half = angle * Math.PI / 360;
 			Vector3 n = axis.normalized * (float)Math.Sin(half);

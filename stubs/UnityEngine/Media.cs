@@ -92,7 +92,6 @@ namespace UnityEngine
 
 	public class TextMesh : Component
 	{
-		public string text;
 	}
 
 	public class GUIContent
