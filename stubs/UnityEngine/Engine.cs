@@ -57,10 +57,9 @@ namespace UnityEngine
 			foreach (GameObject go in objects)
 			{
 				if (!go.activeInHierarchy || (withAnimator && go.GetComponent<Animator>() == null)) continue;
-				foreach (Component component in go.components)
+				foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
 				{
-					MonoBehaviour behaviour = component as MonoBehaviour;
-					if (behaviour != null && behaviour.enabled && behaviour.awoken) found.Add(behaviour);
+					if (behaviour.enabled && behaviour.awoken) found.Add(behaviour);
 				}
 			}
 			return found;
@@ -99,10 +98,8 @@ namespace UnityEngine
 		// An object became active or inactive in the hierarchy
 		internal static void Activate(GameObject go, bool active)
 		{
-			foreach (Component component in go.components.ToArray())
+			foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
 			{
-				MonoBehaviour behaviour = component as MonoBehaviour;
-				if (behaviour == null || behaviour.destroyed) continue;
 				if (active) Wake(behaviour);
 				else if (behaviour.awoken && behaviour.enabled) Send(behaviour, "OnDisable");
 			}

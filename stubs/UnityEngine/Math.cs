@@ -39,19 +39,15 @@ namespace UnityEngine
 			return a.x * b.x + a.y * b.y;
 		}
 
+		// As in the plane z = 0
 		public static float Angle(Vector2 from, Vector2 to)
 		{
-			float m = from.magnitude * to.magnitude;
-			if (m < 1e-10f) return 0;
-			return (float)(Math.Acos(Mathf.Clamp(Dot(from, to) / m, -1, 1)) * 180 / Math.PI);
+			return Vector3.Angle(from, to);
 		}
 
 		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDelta)
 		{
-			Vector2 delta = target - current;
-			float distance = delta.magnitude;
-			if (distance <= maxDelta || distance == 0) return target;
-			return current + delta / distance * maxDelta;
+			return Vector3.MoveTowards(current, target, maxDelta);
 		}
 	}
 

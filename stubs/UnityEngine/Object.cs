@@ -52,7 +52,7 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (GameObject go in Engine.objects.ToArray())
+			foreach (GameObject go in Engine.objects)
 			{
 				if (!go.activeInHierarchy) continue;
 				T found = go.GetComponent<T>();

@@ -152,7 +152,7 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			float step = Time.fixedDeltaTime;
-			foreach (GameObject go in Engine.objects.ToArray())
+			foreach (GameObject go in Engine.objects)
 			{
 				Rigidbody body = go.GetComponent<Rigidbody>();
 				if (body == null || body.isKinematic || !go.activeInHierarchy) continue;
