@@ -11,7 +11,7 @@ public class DialogueTests : SceneTest
 		box.maleBlipClip = new AudioClip();
 		box.maleBlipClip.name = "blip";
 		box.advanceImage = Level.Make("Arrow", box.transform, Vector3.zero).AddComponent<Image>();
-		box.dialogueText.rectTransform.SetWidth(70);
+		box.dialogueText.rectTransform.SetWidth(56);
 		int finished = 0;
 		box.Finished += delegate { finished++; };
 		Frames(1);
@@ -42,7 +42,8 @@ public class DialogueTests : SceneTest
 	[Fact]
 	public void TriggerShowsEachLineAndLocksThePlayerMeanwhile()
 	{
-		Level.Canvas();
+		Image arrow = Level.Make("Arrow", Level.Canvas().transform, Vector3.zero).AddComponent<Image>();
+		DialogueBox.Instance.advanceImage = arrow;
 		Player player = Rig();
 		DialogueTrigger trigger = Level.Box<DialogueTrigger>("Talk", new Vector3(0, 1, 5), new Vector3(2, 2, 2));
 		trigger.GetComponent<BoxCollider>().isTrigger = true;
@@ -54,7 +55,9 @@ public class DialogueTests : SceneTest
 		Assert.False(player.CanControl);
 		Assert.False(trigger.gameObject.activeSelf);
 
-		for (int i = 0; i < 3; i++) Press(KeyCode.E);
+		for (int i = 0; i < 2; i++) Press(KeyCode.E);
+		Assert.Equal(0, arrow.GetAlpha());
+		Press(KeyCode.E);
 		Assert.Equal("Two.", DialogueBox.Instance.dialogueText.text);
 		Press(KeyCode.E);
 		Assert.False(DialogueBox.Instance.IsDisplayingDialogue);

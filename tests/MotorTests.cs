@@ -116,6 +116,7 @@ public class MotorTests : SceneTest
 		target.position = new Vector3(5, 0, 0);
 		Frames(100);
 		Assert.Equal(1, stopped);
+		Assert.False(motor.IsTracking);
 		Assert.Equal(90, motor.BodyAngle, 2);
 	}
 

@@ -110,11 +110,18 @@ namespace UnityEngine
 		public Font font;
 		public int fontSize = 0;
 
-		// A fixed advance of half the font size a character; rich-text tags take no room
+		// A fixed advance of half the font size a character; rich-text tags take no room.
+		// A text is as wide as its widest line, and as tall as the font size times its lines
 		public Vector2 CalcSize(GUIContent content)
 		{
 			string text = richText ? Regex.Replace(content.text, "<[^>]*>", "") : content.text;
-			return new Vector2(text.Length * fontSize / 2f, fontSize);
+			string[] lines = text.Split('\n');
+			int widest = 0;
+			foreach(string line in lines)
+			{
+				widest = Math.Max(widest, line.Length);
+			}
+			return new Vector2(widest * fontSize / 2f, fontSize * lines.Length);
 		}
 	}
 

@@ -200,8 +200,8 @@ public class DialogueBox : MonoBehaviour
 				
 				break;
 			case State.ShowDialogue:
-				ProcessInput();
 				UpdateArrows();
+				ProcessInput();
 				break;
 		}
 	}

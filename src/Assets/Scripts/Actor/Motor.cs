@@ -834,6 +834,7 @@ public class Motor : MonoBehaviour {
             case RotateState.TrackTarget:
                 if (stopTrackingOnSight && IsLookingAtTarget()) {
                     rotateState = RotateState.Normal;
+                    trackingTarget = null;
                     transform.rotation = rotateTarget;
 
                     if (head != null) {
