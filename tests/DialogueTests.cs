@@ -42,8 +42,8 @@ public class DialogueTests : SceneTest
 	[Fact]
 	public void TriggerShowsEachLineAndLocksThePlayerMeanwhile()
 	{
-		Image arrow = Level.Make("Arrow", Level.Canvas().transform, Vector3.zero).AddComponent<Image>();
-		DialogueBox.Instance.advanceImage = arrow;
+		DialogueBox box = Level.Canvas();
+		box.advanceImage = Level.Make("Arrow", box.transform, Vector3.zero).AddComponent<Image>();
 		Player player = Rig();
 		DialogueTrigger trigger = Level.Box<DialogueTrigger>("Talk", new Vector3(0, 1, 5), new Vector3(2, 2, 2));
 		trigger.GetComponent<BoxCollider>().isTrigger = true;
@@ -56,7 +56,7 @@ public class DialogueTests : SceneTest
 		Assert.False(trigger.gameObject.activeSelf);
 
 		for (int i = 0; i < 2; i++) Press(KeyCode.E);
-		Assert.Equal(0, arrow.GetAlpha());
+		Assert.Equal(0, box.advanceImage.GetAlpha());
 		Press(KeyCode.E);
 		Assert.Equal("Two.", DialogueBox.Instance.dialogueText.text);
 		Press(KeyCode.E);
