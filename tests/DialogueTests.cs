@@ -62,6 +62,18 @@ public class DialogueTests : SceneTest
 		Press(KeyCode.E);
 		Assert.False(DialogueBox.Instance.IsDisplayingDialogue);
 		Assert.True(player.CanControl);
+
+		// Left and entered again while its talk runs, it starts over and still shows each line
+		player.transform.position = Vector3.zero;
+		trigger.deactivateOnTrigger = false;
+		trigger.gameObject.SetActive(true);
+		foreach (float z in new float[] { 5, 0, 5 })
+		{
+			player.transform.position = new Vector3(0, 0, z);
+			Frames(1);
+		}
+		for (int i = 0; i < 2; i++) Press(KeyCode.E);
+		Assert.True(box.IsDisplayingDialogue);
 	}
 
 	[Fact]

@@ -196,5 +196,13 @@ public class InteractionTests : SceneTest
 		ball.position = new Vector3(0, 1, 6);
 		Frames(5);
 		Assert.Equal(new Vector3(0, 1, 6), ball.position);
+
+		// Another pickupable's own body is the one made kinematic
+		Rigidbody crate = Level.Box<pickupable>("Crate", new Vector3(0, 1, 4), new Vector3(1, 1, 1)).gameObject.AddComponent<Rigidbody>();
+		crate.useGravity = false;
+		Rigidbody ballBody = hands.setridgidbody;
+		Press(KeyCode.E);
+		Assert.True(crate.isKinematic);
+		Assert.False(ballBody.isKinematic);
 	}
 }

@@ -43,20 +43,20 @@ public class LibraryTests : SceneTest
 		Assert.Equal(0.75f, timer.Value);
 		timer.Value = 2;
 		Assert.True(timer.IsFinished);
-		Assert.Equal(0, finished);
+		Assert.Equal(1, finished);
 		timer.IsFinished = false;
 		timer.ElapsedTime = 5;
 		timer.RemainingTime = 0;
-		Assert.Equal(1, finished);
+		Assert.Equal(2, finished);
 		timer.RemainingTime = 5;
 		Assert.Equal(0, timer.ElapsedTime);
 		timer.IsFinished = true;
 		timer.Finish();
-		Assert.Equal(2, finished);
+		Assert.Equal(3, finished);
 		timer.Adjust(-0.5f);
 		Assert.Equal(0.5f, timer.RemainingTime);
 		timer.Adjust(1);
-		Assert.Equal(3, finished);
+		Assert.Equal(4, finished);
 	}
 
 	[Fact]

@@ -68,7 +68,7 @@ public class PlayerTests : SceneTest
 	}
 
 	[Fact]
-	public void FallStateHoldsItsJumpSpeedWhileRisingAndLandsIntoItsGroundState()
+	public void FallStateTakesItsJumpSpeedOnAPressWhileRisingAndLandsIntoItsGroundState()
 	{
 		Player player = Rig();
 		FallState fall = Level.Make("Fall", player.transform, Vector3.zero).AddComponent<FallState>();
@@ -76,9 +76,8 @@ public class PlayerTests : SceneTest
 		player.TransitionToState(fall);
 		player.Actor.Motor.Jump(5);
 		Input.SetKey(KeyCode.Space, true);
-		Frames(5);
+		Frames(1);
 		Assert.Equal(fall.jumpSpeed, player.Actor.Motor.VerticalVelocity);
-		Hold(KeyCode.Space, 0);
 		Frames(200);
 		Assert.Same(fall.groundState, player.CurrentState);
 	}

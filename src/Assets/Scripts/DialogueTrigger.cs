@@ -22,6 +22,7 @@ public class DialogueTrigger : MonoBehaviour
 
 			if(lockPlayer) LockPlayer(true);
 			DialogueBox.Instance.Show(speakerName, dialogueLines[0], isMale, typeSpeedModifier);
+			DialogueBox.Instance.Finished -= OnFinish;
 			DialogueBox.Instance.Finished += OnFinish;
 
 			if(deactivateOnTrigger) gameObject.SetActive(false);

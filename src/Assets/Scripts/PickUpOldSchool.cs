@@ -43,6 +43,7 @@ public class PickUpOldSchool : MonoBehaviour {
 				{
 					carrying = true;
 					carriedObject = p.gameObject;
+					setridgidbody = p.GetComponent<Rigidbody>();
 					setridgidbody.isKinematic = true;
 				}
 			}

@@ -117,7 +117,7 @@ public class Timer
         }
         set
         {
-            currentTime = totalTime * Mathf.Clamp(value, 0f, 1f);
+            ElapsedTime = totalTime * Mathf.Clamp(value, 0f, 1f);
         }
     }
 

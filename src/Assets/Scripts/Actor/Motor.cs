@@ -560,7 +560,7 @@ public class Motor : MonoBehaviour {
                         {
                             targetPlanarVelocity = Vector2.zero;
                             waypoints = null;
-                            StopRotating();
+                            StopMoving();
                             moveState = MoveState.Normal;
 
                             if (ArrivedAtWaypoint != null)
@@ -1092,7 +1092,7 @@ public class Motor : MonoBehaviour {
                     }
                 }
                 else {
-                    updatedWaypoints.Add(navMeshWaypoints[0]);
+                    updatedWaypoints.Add(navMeshWaypoints.Length > 0 ? navMeshWaypoints[0] : waypoint);
                 }
 
                 //Set last waypoint

@@ -9,7 +9,7 @@ public class AddObjectiveOnDestroy : MonoBehaviour
 		if (!string.IsNullOrEmpty(objective))
 		{
 			Objective objectiveUI = FindObjectOfType<Objective>();
-			objectiveUI.AddObjective(objective);
+			if (objectiveUI != null) objectiveUI.AddObjective(objective);
 		}
 	}
 }

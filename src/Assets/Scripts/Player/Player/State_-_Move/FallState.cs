@@ -21,7 +21,7 @@ public class FallState : MoveState
 	{
 		base.OnProcessInput();
 
-		if (Input.GetKey(KeyCode.Space) && player.Actor.Motor.VerticalVelocity > 0)
+		if (Input.GetKeyDown(KeyCode.Space) && player.Actor.Motor.VerticalVelocity > 0)
 		{
 			player.Actor.Motor.VerticalVelocity = jumpSpeed;
 		}
