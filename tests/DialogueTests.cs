@@ -64,7 +64,6 @@ public class DialogueTests : SceneTest
 		Assert.True(player.CanControl);
 
 		// Left and entered again while its talk runs, it starts over and still shows each line
-		player.transform.position = Vector3.zero;
 		trigger.deactivateOnTrigger = false;
 		trigger.gameObject.SetActive(true);
 		foreach (float z in new float[] { 5, 0, 5 })
