@@ -141,8 +141,7 @@ public class DialogueBox : MonoBehaviour
 					currentLine += currentChar;
 					displayedDialogue += currentChar;
 
-					var displayBuilder = new System.Text.StringBuilder(displayedDialogue);
-					dialogueText.text = displayBuilder.ToString();
+					dialogueText.text = displayedDialogue;
 
 					charIndex++;
 

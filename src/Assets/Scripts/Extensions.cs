@@ -39,22 +39,17 @@ public static class Extensions
 	// TRANSFORM ///////////////////////////////////////////////////////////////
 	public static void SetX(this Transform transform, float x)
 	{
-		var vec = new Vector3(x, transform.position.y, transform.position.z);
-		transform.position = vec;
+		transform.position = new Vector3(x, transform.position.y, transform.position.z);
 	} 
 
 	public static void SetY(this Transform transform, float y)
 	{
-		Vector3 vec;
-		vec = new Vector3(transform.position.x, y, transform.position.z); 
-		transform.position = vec;
+		transform.position = new Vector3(transform.position.x, y, transform.position.z);
 	}
 
 	public static void SetZ(this Transform transform, float z)
 	{
-		Vector3 vec;
-		vec = new Vector3(transform.position.x, transform.position.y, z); 
-		transform.position = vec;
+		transform.position = new Vector3(transform.position.x, transform.position.y, z);
 	}
 
 	public static Transform Search(this Transform target, string name)
