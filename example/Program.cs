@@ -48,6 +48,6 @@ public static class Program
 
 	static string Format(float value)
 	{
-		return ((float)Math.Round(value, 2) + 0f).ToString("F2");
+		return (Math.Round(value, 2) + 0f).ToString("F2");
 	}
 }
