@@ -20,15 +20,15 @@ public class MoveState : PlayerState
 		PlayerCamera camera = player.playerCamera;
 
 		// Take input from camera right and forward
-		Vector3 forward = camera.transform.right;
-		Vector3 right = camera.transform.forward;
+		Vector3 right = camera.transform.right;
+		Vector3 forward = camera.transform.forward;
 
 		// Don't allow vertical movement to factor in
-		right.y = 0;
-		right.Normalize();
+		forward.y = 0;
+		forward.Normalize();
 
 		// Calculate new movement direction
-		Vector3 direction = horizontal * forward + vertical * right;
+		Vector3 direction = horizontal * right + vertical * forward;
 		direction.Normalize();
 
 		// Move
